@@ -29,7 +29,7 @@ namespace ValreRex
             // Config entries must be bound before Initialize, which reads each survivor's Enable
             // value to decide which changes to install.
             Changes.Main myChanges = new Changes.Main();
-            myChanges.SetupConfig(Config);
+            Changes.Configs.SetupConfig(Config);
             myChanges.Initialize();
 
 

@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
-using Utils;
 using RoR2;
 using EntityStates.Engi;
 using RoR2.Projectile;
 using BepInEx;
-using PlasmaCore;
 using UnityEngine;
 using UnityEngine.Networking;
 using R2API;
@@ -15,8 +13,8 @@ using bp = RoR2BepInExPack.GameAssetPathsBetter.RoR2_Base_Croco;
 using RoR2.Skills;
 using EntityStates.Croco;
 using RoR2.CharacterSpeech;
-using Main = ValreRex.Plugin;
-using Configs = ValreRex.CharacterConfigs.AcridConfig;
+using Main = ValreRex.Changes.Main;
+using Configs = ValreRex.Changes.Configs;
 using RoR2BepInExPack;
 using MonoMod.Cil;
 using Mono.Cecil.Cil;
@@ -52,6 +50,7 @@ namespace ValreRex.Changes
 
             // leap hook
             if (Configs.acridLeap.Value) IL.EntityStates.Croco.ChainableLeap.DoImpactAuthority += IL_FrenzyImpact;
+            if (Configs.acridLeap.Value) On.EntityStates.Croco.BaseLeap.OnEnter += OnLeapEnter;
 
             // update lang
             UpdateLang();

@@ -9,8 +9,8 @@ using static ValreRex.Modules.Projectiles;
 using RoR2.Skills;
 using RoR2.Projectile;
 using RoR2.Items;
-using static ValreRex.Configs;
-using static ValreRex.Main;
+using static ValreRex.Changes.Configs;
+using static ValreRex.Changes.Main;
 using ValreRex.Modules;
 using EntityStates;
 using UnityEngine.AddressableAssets;
@@ -54,7 +54,7 @@ namespace ValreRex.Changes
                 var origAttack = HarmonyLib.AccessTools.Method(typeof(FireEarthShards), nameof(FireEarthShards.PlayAttackEffect));
                 hooks.Add(new MonoMod.RuntimeDetour.Hook(origAttack, new Action<Action<FireEarthShards>, FireEarthShards>(OnVolcanicBlastAttack)));
             }
-            if (artiBlast.Value)
+            if (artiSurge.Value)
             {
                 var origSurge = HarmonyLib.AccessTools.Method(typeof(FlyUpState), nameof(FlyUpState.FixedUpdate));
                 hooks.Add(new MonoMod.RuntimeDetour.Hook(origSurge, new Action<Action<FlyUpState>, FlyUpState>(OnSurgeUpdate)));

@@ -17,7 +17,7 @@ using DamageType = RoR2.DamageType;
 
 namespace ValreRex.Changes
 {
-    public class BanditChanges
+    public partial class BanditChanges
     {
         /// <summary>
         /// These are loaded synchronously when the class is first touched, so OnLoad can edit the
@@ -123,7 +123,7 @@ namespace ValreRex.Changes
                         damage = self.damageStat * 1.6f,
                         force = self.force,
                         crit = self.RollCrit(),
-                        damageTypeOverride = new(DamageType.BrittleDeath, 0, DamageSource.Secondary)
+                        damageTypeOverride = new(DamageType.SuperBleedOnCrit, 0, DamageSource.Secondary)
                     };
                     ProjectileManager.instance.FireProjectile(fireProjectileInfo);
                 }

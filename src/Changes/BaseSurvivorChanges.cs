@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using RoR2.Skills;
 using RoR2BepInExPack.GameAssetPathsBetter;
-using EntityStates.Huntress.RainOfArrows;
-using EntityStates.Merc.Evis;
 
 namespace ValreRex.Changes
 {

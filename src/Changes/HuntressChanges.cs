@@ -13,7 +13,7 @@ using EntityStates.Huntress.HuntressWeapon;
 
 namespace ValreRex.Changes
 {
-    public class HuntressChanges
+    public partial class HuntressChanges
     {
         /// <summary>
         /// This is loaded synchronously on first access, so the prefab is ready when Initialize
@@ -40,6 +40,7 @@ namespace ValreRex.Changes
 
         public void OnLoad()
         {
+            if (Configs.huntressCyclone.Value) cycloneSkill.baseRechargeInterval = 2.5f;
             if (Configs.huntressRain.Value)
             {
                 // Both scales are divided by 30, giving about (1.27, 1.47, 1.27) for the effect
@@ -74,7 +75,7 @@ namespace ValreRex.Changes
                 self.baseDuration = 1.15f;
                 self.orbProcCoefficient = 0.8f;
             }
-            else if (Configs.huntressStrafe.Value)
+            else if (!(self is FireFlurrySeekingArrow) && Configs.huntressStrafe.Value)
             {
                 self.orbDamageCoefficient = 1.8f;
             }

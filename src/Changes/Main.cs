@@ -16,14 +16,10 @@ using RoR2.Orbs;
 
 namespace ValreRex.Changes
 {
-    public class Main
+    public partial class Main
     {
         public static List<Hook> hooks = new List<Hook>();
         public static List<ILHook> ILhooks = new List<ILHook>();
-        /// <summary>
-        /// Checked by plugin GUID against the loaded plugins. It is re-evaluated on every access.
-        /// </summary>
-        internal static bool HasStormbound => BepInEx.Bootstrap.Chainloader.PluginInfos.ContainsKey("com.examplemodder.StormboundFalseSon");
 
         /// <summary>
         /// Buffs are created first because the survivor change classes built below may reference

@@ -15,7 +15,7 @@ using UnityEngine.AddressableAssets;
 
 namespace ValreRex.Changes
 { 
-    public class REXChanges
+    public partial class REXChanges
     {
         private static GameObject survivorPrefab = Addressables.LoadAssetAsync<GameObject>(GameAssetPathsBetter.RoR2_Base_Treebot.TreebotBody_prefab).WaitForCompletion();
 

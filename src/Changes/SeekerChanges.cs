@@ -15,7 +15,7 @@ using BepInEx.Logging;
 using System;
 using MonoMod.Cil;
 using Mono.Cecil.Cil;
-using static ValreRex.Main;
+using static ValreRex.Changes.Main;
 
 namespace ValreRex.Changes
 {
@@ -209,6 +209,14 @@ namespace ValreRex.Changes
             }
         }
 
+        /// <summary>
+        /// Installed under seekerSpiral; the spirals keep the game's own orbit.
+        /// </summary>
+        public void OnSoulSpiralOrbitUpdate(orig_OnSoulSpiralOrbitUpdate orig, SoulSpiralOrbiter self, ref SoulSpiralProjectile[] array)
+        {
+            orig(self, ref array);
+        }
+
         public void OnSojournStart(Action<SojournVehicle> orig, SojournVehicle self)
         {
             orig(self);
@@ -282,7 +290,7 @@ namespace ValreRex.Changes
             int blastSize = Math.Clamp(chakraAmount, 0, 7);
             // Replaces the game's formula without calling orig, e.g. 4 Tranquility gives 1 +
             // blastRadiusScaling * 5.
-            return 1f + self.blastRadiusScaling * (3f + (chakraAmount / 2f));
+            return 1f + self.blastRadiusScaling * (3f + (blastSize / 2f));
         }
 
         public void IL_MeditateUpdate(ILContext il)
@@ -295,9 +303,7 @@ namespace ValreRex.Changes
                 x => x.MatchLdcR4(0.04f)
                 ))
             {
-                // The operand changed is the instruction just before the 0.04 load, not the 0.04
-                // itself.
-                cursor.Index -= 1;
+                // The cursor sits on the 0.04 load, so its operand becomes 0.15.
                 cursor.Next.Operand = 0.15f;
 
                 if (cursor.TryGotoNext(type,

@@ -6,7 +6,7 @@ using System.Linq;
 namespace ValreRex.Modules
 {
     /// <summary>
-    /// Supplies this mod's buffs and effects to the game's content system in one pack.
+    /// Supplies this mod's buffs, effects and projectiles to the game's content system in one pack.
     /// </summary>
     internal class ContentPacks : IContentPackProvider
     {
@@ -25,6 +25,7 @@ namespace ValreRex.Modules
             // are not registered.
             contentPack.effectDefs.Add(Modules.Effects.effectDefs.ToArray());
             contentPack.buffDefs.Add(Buffs.buffDefs.ToArray());
+            contentPack.projectilePrefabs.Add(Projectiles.projectilePrefabs.ToArray());
             args.ReportProgress(1);
             yield break;
         }
@@ -46,6 +47,8 @@ namespace ValreRex.Modules
         public void Initialize()
         {
             Modules.Effects.RegisterEffects();
+            Modules.Assets.LoadAssetBundle();
+            Modules.Projectiles.RegisterProjectiles();
             // Subscribing only queues the provider; it is added when the content manager next
             // collects providers.
             ContentManager.collectContentPackProviders += ContentManager_collectContentPackProviders;

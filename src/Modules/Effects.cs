@@ -23,6 +23,7 @@ namespace ValreRex.Modules
             // Must run before content collection, since the clone's effect def is added to
             // effectDefs here and read later by the content pack.
             HuntressChanges.scaledHuntressVFX = CreateHuntressVFX();
+            FalseSonChanges.laserTracer = CreateTracer();
         }
 
         private static GameObject CreateTracer()
