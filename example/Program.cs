@@ -1,8 +1,8 @@
 // The start: does the loader's and the game's part and no more. It creates the plug-in as BepInEx
-// does and calls Awake, runs the mod's content pack provider through ContentManager, fires
-// RoR2Application.onLoad, and prints what the mod handed the game.
+// does, its config in BepInEx/config under the working folder, and calls Awake, runs the mod's
+// content pack provider through ContentManager, fires RoR2Application.onLoad, and prints what the
+// mod handed the game.
 using System;
-using System.IO;
 using System.Linq;
 using BepInEx;
 using BepInEx.Bootstrap;
@@ -16,7 +16,6 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using ValreRex;
 
-Paths.ConfigPath = Path.Combine(AppContext.BaseDirectory, "BepInEx", "config");
 MainPlugin plugin = new GameObject("BepInEx_Manager").AddComponent<MainPlugin>();
 Chainloader.PluginInfos[MainPlugin.PluginGUID] = plugin.Info;
 plugin.Awake();
