@@ -14,7 +14,7 @@ using Xunit;
 namespace ValreRex.Tests
 {
     /// <summary>What a probe reports from a next start in a child process.</summary>
-    public static class Probes
+    public static partial class Probes
     {
         public static string Texts() => string.Join("|", new[] { "MAGE_UTILITY_ALT_NAME", "HUNTRESS_SPECIAL_DESCRIPTION", "HUNTRESS_PRIMARY_DESCRIPTION" }.Select(t => LanguageAPI.Get(t) != null));
 
@@ -26,6 +26,17 @@ namespace ValreRex.Tests
             surge.fixedAge = 0.1f;
             surge.FixedUpdate();
             return surge.fixedAge.ToString();
+        }
+    }
+
+    public static partial class Probes
+    {
+        /// <summary>Whether the laser armours False Son, and which of the laser and club texts were added.</summary>
+        public static string FalseSonLaser()
+        {
+            CharacterBody falseSon = Game.Spawn(RoR2_DLC2_FalseSon.FalseSonBody_prefab);
+            Game.Enter(falseSon, new EntityStates.FalseSon.LaserFather());
+            return $"{falseSon.HasBuff(BuffDefs.LaserArmorBuff)}|{LanguageAPI.Get("FALSESON_SPECIAL_DESCRIPTION") != null}|{LanguageAPI.Get("FALSESON_PRIMARY_DESCRIPTION") != null}";
         }
     }
 
@@ -52,6 +63,14 @@ namespace ValreRex.Tests
         public void SwitchSetFalseInTheFileLeavesItsChangeOutOnTheNextStart()
         {
             string output = Game.NextStart("[Artificer]\nEnable Changes = false\n\n[Huntress]\nArrow Rain = false\n", nameof(Probes.Texts));
+
+            Assert.Contains("PROBE False|False|True", output);
+        }
+
+        [Fact]
+        public void FalseSonLaserSwitchSetFalseLeavesTheLaserChangeOut()
+        {
+            string output = Game.NextStart("[False Son]\nLaser of the Father = false\n", nameof(Probes.FalseSonLaser));
 
             Assert.Contains("PROBE False|False|True", output);
         }
