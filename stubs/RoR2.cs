@@ -214,7 +214,7 @@ namespace RoR2
         }
     }
 
-    public class CharacterBody : UnityEngine.Networking.NetworkBehaviour
+    public class CharacterBody : MonoBehaviour
     {
         public static event Action<CharacterBody, BuffDef> onBuffFinalStackLost;
         public static readonly List<CharacterBody> instancesList = new();
@@ -248,7 +248,6 @@ namespace RoR2
         public SkillLocator skillLocator => GetComponent<SkillLocator>();
         public CharacterMotor characterMotor => GetComponent<CharacterMotor>();
         public InputBankTest inputBank => GetComponent<InputBankTest>();
-        public Vector3 corePosition => transform.position;
 
         public static class AssetReferences
         {
@@ -272,7 +271,6 @@ namespace RoR2
         }
 
         public bool HasBuff(BuffDef def) => GetBuffCount(def) > 0;
-        public bool HasBuff(BuffIndex index) => GetBuffCount(index) > 0;
         public int GetBuffCount(BuffDef def) => def != null && buffs.TryGetValue(def, out int n) ? n : 0;
         public int GetBuffCount(BuffIndex index) => GetBuffCount(BuffCatalog.GetBuffDef(index));
         public bool HasUnmanagedBuff(BuffDef def) => HasBuff(def);
@@ -489,7 +487,6 @@ namespace RoR2
     {
         public EffectDef(GameObject prefab) => this.prefab = prefab;
         public GameObject prefab;
-        public EffectIndex index = EffectIndex.Invalid;
         public string prefabName => prefab ? prefab.name : null;
     }
 
@@ -1010,7 +1007,6 @@ namespace RoR2.Skills
 {
     public class SkillDef : ScriptableObject
     {
-        public string skillNameToken;
         public string skillDescriptionToken;
         public string[] keywordTokens = Array.Empty<string>();
         public Sprite icon;
@@ -1282,8 +1278,6 @@ namespace EntityStates
         public bool RollCrit() => characterBody && Util.CheckRoll(critStat);
     }
 
-    public class BaseSkillState : BaseState { }
-
     /// <summary>Fires one projectile on entering: damageStat × damageCoefficient.</summary>
     public class GenericProjectileBaseState : BaseState
     {
@@ -1482,7 +1476,6 @@ namespace EntityStates.Bandit2.Weapon
     }
 
     public class Bandit2FireRifle : Bandit2FirePrimaryBase { }
-    public class Bandit2FireShotgun : Bandit2FirePrimaryBase { }
 
     /// <summary>Throws maxShivCount shivs, one FireShiv each.</summary>
     public class Bandit2FireShiv : BaseState
@@ -1523,7 +1516,6 @@ namespace EntityStates.Bandit2.Weapon
     }
 
     public class FireSidearmResetRevolver : BaseFireSidearmRevolverState { }
-    public class FireSidearmSkullRevolver : BaseFireSidearmRevolverState { }
 }
 
 namespace EntityStates.Mage
@@ -1829,7 +1821,6 @@ namespace EntityStates.VoidSurvivor.Weapon
     }
 
     public class FireMegaBlasterBig : FireMegaBlasterBase { }
-    public class FireMegaBlasterSmall : FireMegaBlasterBase { }
 
     public class FireCorruptDisks : BaseState
     {

@@ -62,7 +62,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Color> colors = new();
         public void SetColor(string property, Color color) => colors[property] = color;
-        public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : default;
     }
 
     public class GameObject : Object
@@ -79,8 +78,6 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
-        public bool activeSelf { get; private set; } = true;
-        public void SetActive(bool value) => activeSelf = value;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -201,10 +198,7 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public Transform Find(string n) => children.FirstOrDefault(c => c.gameObject.name == n);
-        public Vector3 forward => rotation * Vector3.forward;
     }
 
     public class Renderer : Component
@@ -337,7 +331,6 @@ namespace UnityEngine
 
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -418,9 +411,7 @@ namespace UnityEngine
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
         public static float Min(float a, float b) => Math.Min(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Abs(float f) => Math.Abs(f);
-        public static float Clamp(float v, float min, float max) => Math.Clamp(v, min, max);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float MoveTowards(float current, float target, float maxDelta) =>
             Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
@@ -447,7 +438,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float fixedDeltaTime = 0.02f;
-        public static float deltaTime = 0.02f;
         public static float time;
     }
 
@@ -483,8 +473,6 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
     {
         readonly T result;
         public AsyncOperationHandle(T result) => this.result = result;
-        public T Result => result;
-        public bool IsDone => true;
         public T WaitForCompletion() => result;
     }
 }
@@ -499,10 +487,6 @@ namespace UnityEngine.Networking
 
     public class NetworkIdentity : Component { }
 
-    public class NetworkBehaviour : MonoBehaviour
-    {
-        public bool hasAuthority = true;
-    }
 }
 
 namespace UnityEngine.SceneManagement
