@@ -52,6 +52,7 @@ namespace RoR2
                 go.AddComponent<CharacterMotor>();
                 go.AddComponent<InputBankTest>();
                 go.AddComponent<EntityStateMachine>();
+                if (name == "MageBody") new GameObject(EntityStates.Mage.Weapon.FireEarthShards.muzzleString).transform.parent = go.transform;
             }
             if (name.Contains("Projectile") || name.Contains("bolt") || name.Contains("MortarRain"))
             {

@@ -79,6 +79,8 @@ namespace ValreRex.Tests
             CharacterBody mage = Game.Spawn(RoR2_Base_Mage.MageBody_prefab);
             int before = ProjectileManager.instance.fired.Count;
             FireEarthShards blast = Game.Enter(mage, new FireEarthShards());
+            GameObject charge = blast.chargeEffect;
+            Assert.Same(mage.transform.Find(FireEarthShards.muzzleString), charge.transform.parent);
             mage.GetComponent<EntityStateMachine>().Simulate(1f);
 
             Assert.Equal(4, blast.waveCount);
@@ -89,6 +91,7 @@ namespace ValreRex.Tests
             Assert.All(bolts, b => Assert.Equal("BraleriaVolcanicBlast", b.name));
             Assert.All(bolts, b => Assert.Equal(DamageType.IgniteOnHit, b.GetComponent<ProjectileDamage>().damageType.damageType));
             Assert.Equal(1.5f, Projectiles.volcanicBlast.GetComponent<ProjectileImpactExplosion>().blastDamageCoefficient);
+            Assert.False(charge);
         }
 
         [Fact]
