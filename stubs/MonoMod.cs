@@ -92,25 +92,35 @@ namespace MonoMod.RuntimeDetour
             return result;
         }
 
-        /// <summary>Builds a delegate of the given type whose call packs its arguments and runs next.</summary>
+        static readonly Dictionary<Type, Func<Func<object[], object>, Delegate>> origFactories = new();
+
+        /// <summary>A delegate of the given type whose call packs its arguments and runs next.</summary>
         static Delegate MakeDelegate(Type delegateType, Func<object[], object> next)
         {
+            if (!origFactories.TryGetValue(delegateType, out var factory)) origFactories[delegateType] = factory = CompileFactory(delegateType);
+            return factory(next);
+        }
+
+        /// <summary>Compiled once per delegate type: next => (args...) => next(args), ref arguments written back.</summary>
+        static Func<Func<object[], object>, Delegate> CompileFactory(Type delegateType)
+        {
             MethodInfo invoke = delegateType.GetMethod("Invoke");
-            ParameterInfo[] infos = invoke.GetParameters();
-            ParameterExpression[] ps = infos.Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
+            ParameterExpression next = Expression.Parameter(typeof(Func<object[], object>), "next");
+            ParameterExpression[] ps = invoke.GetParameters().Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
             ParameterExpression arr = Expression.Variable(typeof(object[]), "args");
             ParameterExpression result = Expression.Variable(typeof(object), "result");
             var body = new List<Expression>
             {
                 Expression.Assign(arr, Expression.NewArrayInit(typeof(object), ps.Select(p => Expression.Convert(p, typeof(object))))),
-                Expression.Assign(result, Expression.Invoke(Expression.Constant(next), arr))
+                Expression.Assign(result, Expression.Invoke(next, arr))
             };
             for (int i = 0; i < ps.Length; i++)
             {
                 if (ps[i].IsByRef) body.Add(Expression.Assign(ps[i], Expression.Convert(Expression.ArrayIndex(arr, Expression.Constant(i)), ps[i].Type)));
             }
             body.Add(invoke.ReturnType == typeof(void) ? Expression.Empty() : Expression.Convert(result, invoke.ReturnType));
-            return Expression.Lambda(delegateType, Expression.Block(new[] { arr, result }, body), ps).Compile();
+            LambdaExpression orig = Expression.Lambda(delegateType, Expression.Block(new[] { arr, result }, body), ps);
+            return Expression.Lambda<Func<Func<object[], object>, Delegate>>(Expression.Convert(orig, typeof(Delegate)), next).Compile();
         }
     }
 }
