@@ -391,13 +391,15 @@ namespace RoR2
 
         /// <summary>
         /// Armour reduces the damage (unless bypassed), barrier takes it before health, and
-        /// NonLethal damage leaves at least 1 health. A killing hit is reported to
+        /// NonLethal damage leaves at least 1 health; a body with HiddenInvincibility or Immune
+        /// rejects the hit. A killing hit is reported to
         /// GlobalEventManager.onCharacterDeathGlobal.
         /// </summary>
         public void TakeDamageProcess(DamageInfo damageInfo) => HookEndpoint.Run(M.GetCurrentMethod(), a =>
         {
             var info = (DamageInfo)a[1];
             if (info.rejected || !alive || godMode) return null;
+            if (body && (body.HasBuff(RoR2Content.Buffs.HiddenInvincibility) || body.HasBuff(RoR2Content.Buffs.Immune))) { info.rejected = true; return null; }
             float damage = info.damage;
             float armor = body ? body.armor : 0f;
             if ((info.damageType.damageType & DamageType.BypassArmor) == 0)
@@ -874,7 +876,7 @@ namespace RoR2
 
         public void AddCorruption(float amount) => corruption = Math.Clamp(corruption + amount, 0f, maxCorruption);
 
-        public void OnInventoryChanged() => Stand.Run(M.GetCurrentMethod(), this, () => voidItemCount = 1);
+        public void OnInventoryChanged() => Stand.Run(M.GetCurrentMethod(), this, () => { });
         public void OnEnable() => Stand.Run(M.GetCurrentMethod(), this, () => { corruptionForFullHeal = -100f; corruptionPerCrit = 2f; });
     }
 
@@ -1413,7 +1415,7 @@ namespace EntityStates.Commando.StickyGrenade
         public ProjectileDamage projectileDamage = new ProjectileDamage();
         public DamageTypeCombo explosionDamageType;
 
-        public void Fire() => Stand.Run(M.GetCurrentMethod(), this, () => explosionDamageType = projectileDamage.damageType);
+        public void Fire() => Stand.Run(M.GetCurrentMethod(), this, () => { explosionDamageType = projectileDamage.damageType; });
     }
 }
 
@@ -1746,7 +1748,7 @@ namespace EntityStates.Croco
     {
         public static float refundPerHit = 2f;
 
-        public void DoImpactAuthority() => Stand.Run(M.GetCurrentMethod(), this, () => DetonateAuthority());
+        public void DoImpactAuthority() => Stand.Run(M.GetCurrentMethod(), this, () => { DetonateAuthority(); });
     }
 }
 

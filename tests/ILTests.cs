@@ -132,7 +132,7 @@ namespace ValreRex.Tests
                     Ins.Create(OpCodes.Call, m.Ref(typeof(MonoBehaviour), "Invoke")), Op(OpCodes.Ldc_I4_1), Op(OpCodes.Stloc_0), Ins.Create(OpCodes.Br, after), after
                 };
             });
-            Assert.Equal(new[] { OpCodes.Ldarg_0, OpCodes.Ldarg_1, OpCodes.Ldloc, OpCodes.Call, OpCodes.Stloc, OpCodes.Ldloc, OpCodes.Brfalse, OpCodes.Ldarg_1 },
+            Assert.Equal(new[] { OpCodes.Ldarg_0, OpCodes.Ldarg_1, OpCodes.Ldloc, OpCodes.Call, OpCodes.Stloc, OpCodes.Ldloc, OpCodes.Brtrue, OpCodes.Ldarg_1 },
                 revive.Body.Instructions.Skip(2).Take(8).Select(i => i.OpCode));
             Assert.Same(after, revive.Body.Instructions[8].Operand);
 
@@ -189,6 +189,9 @@ namespace ValreRex.Tests
             MethodDefinition corrupt = Manipulate(typeof(FireCorruptHandBeam), "FireBullet", "IL_CorruptBeamFire", (m, b) => new[] { Ins.Create(OpCodes.Stfld, m.Field(typeof(BulletAttack), "damage")), Op(OpCodes.Ret) });
             Assert.Equal(new[] { OpCodes.Dup, OpCodes.Ldarg_0, OpCodes.Call }, corrupt.Body.Instructions.Skip(1).Take(3).Select(i => i.OpCode));
             var controller = fiend.gameObject.AddComponent<VoidSurvivorController>();
+            controller.voidItemCount = 3;
+            controller.OnInventoryChanged();
+            Assert.Equal(0, controller.voidItemCount);
             controller.corruption = 50f;
             var state = Enter(fiend, new FireCorruptHandBeam { tickRate = 5f });
             state.attackSpeedStat = 2f;

@@ -1,6 +1,8 @@
 using System.Linq;
 using EntityStates.Bandit2.Weapon;
+using EntityStates.Commando;
 using EntityStates.Commando.CommandoWeapon;
+using EntityStates.Commando.StickyGrenade;
 using EntityStates.Croco;
 using EntityStates.Huntress;
 using EntityStates.Huntress.HuntressWeapon;
@@ -31,6 +33,20 @@ namespace ValreRex.Tests
 
             Assert.Equal(10f, commando.armor);
             Assert.Equal(commando.damage * 4.5f, Game.LastFired.GetComponent<ProjectileDamage>().damage, 3);
+
+            Game.Enter(commando, new DodgeState());
+            var early = new DamageInfo { damage = 10f };
+            commando.healthComponent.TakeDamage(early);
+            commando.GetComponent<EntityStateMachine>().Simulate(0.35f);
+            var late = new DamageInfo { damage = 10f };
+            commando.healthComponent.TakeDamage(late);
+            Assert.True(early.rejected);
+            Assert.False(late.rejected);
+
+            var sabotage = new StickyGrenadeExplodeState();
+            sabotage.Fire();
+            Assert.Equal(DamageType.Shock5s, sabotage.explosionDamageType.damageType);
+            Assert.Equal(4.75f, StickyGrenadeExplodeState.damageCoefficient);
         }
 
         [Fact]
