@@ -475,9 +475,9 @@ namespace ValreRex.Changes
 
                         cursor.Emit(OpCodes.Stloc, num);
                         cursor.Emit(OpCodes.Ldloc, num);
-                        // When the flag is false, control jumps to the captured branch target;
+                        // When the flag is true, control jumps to the captured branch target;
                         // otherwise it falls through into the ExtraLifeBuff check.
-                        cursor.Emit(OpCodes.Brfalse, label);
+                        cursor.Emit(OpCodes.Brtrue, label);
                     }
                     else
                     {
