@@ -901,8 +901,10 @@ namespace RoR2
 
         public void CallRpcSetPedalsValue(byte value) => pedalsValue = value;
 
+        /// <summary>A command runs on the server: from a client it is only sent, and nothing changes here.</summary>
         public void CallCmdRemoveChakraGate()
         {
+            if (!UnityEngine.Networking.NetworkServer.active) return;
             CharacterMaster master = characterBody.master;
             if (master.seekerChakraGate > 0) master.seekerChakraGate--;
             characterBody.RemoveBuff(DLC2Content.Buffs.ChakraBuff);
@@ -1602,6 +1604,25 @@ namespace EntityStates.Mage.Weapon
         {
             if (chargeEffect) UnityEngine.Object.Destroy(chargeEffect);
         }
+    }
+
+    /// <summary>Fires one bolt on entering: damageStat × damageCoefficient.</summary>
+    public class FireFireBolt : BaseState
+    {
+        public GameObject projectilePrefab;
+        public float damageCoefficient = 2.2f;
+
+        public override void OnEnter() => Stand.Run(M.GetCurrentMethod(), this, () =>
+        {
+            base.OnEnter();
+            ProjectileManager.instance.FireProjectile(new FireProjectileInfo { projectilePrefab = projectilePrefab, owner = gameObject, damage = damageStat * damageCoefficient });
+        });
+    }
+
+    /// <summary>The Plasma Bolt: the fire bolt's state, set up with the lightning bolt prefab.</summary>
+    public class FireLightningBolt : FireFireBolt
+    {
+        public FireLightningBolt() => projectilePrefab = UnityEngine.AddressableAssets.Addressables.LoadAssetAsync<GameObject>(RoR2BepInExPack.GameAssetPathsBetter.RoR2_Base_Mage.MageLightningboltBasic_prefab).WaitForCompletion();
     }
 
     public class ThrowIcebomb : BaseState

@@ -92,6 +92,7 @@ namespace ValreRex.Tests
             Assert.Equal(new[] { BuffDefs.GrowthBuff, BuffDefs.LaserArmorBuff, BuffDefs.BlinkSpeedBuff, BuffDefs.SuffocateDebuff, BuffDefs.TrespassShieldBuff, BuffDefs.FloodGravityBuff, BuffDefs.SeekerReviveBuff }, pack.buffDefs);
             Assert.All(pack.buffDefs, b => Assert.NotEqual(BuffIndex.None, b.buffIndex));
             Assert.Equal(new[] { HuntressChanges.scaledHuntressVFX, FalseSonChanges.laserTracer }, pack.effectDefs.Select(e => e.prefab));
+            Assert.True(HuntressChanges.scaledHuntressVFX.GetComponent<EffectComponent>().positionAtReferencedTransform);
             Assert.Equal(new[] { Projectiles.volcanicBlast }, pack.projectilePrefabs);
         }
     }

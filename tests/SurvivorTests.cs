@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using EntityStates.Bandit2.Weapon;
 using EntityStates.Commando;
 using EntityStates.Commando.CommandoWeapon;
@@ -17,6 +18,7 @@ using RoR2.Skills;
 using RoR2BepInExPack.GameAssetPathsBetter;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
+using UnityEngine.Networking;
 using ValreRex.Changes;
 using ValreRex.Modules;
 using Xunit;
@@ -108,6 +110,15 @@ namespace ValreRex.Tests
             Assert.All(bolts, b => Assert.Equal(DamageType.IgniteOnHit, b.GetComponent<ProjectileDamage>().damageType.damageType));
             Assert.Equal(1.5f, Projectiles.volcanicBlast.GetComponent<ProjectileImpactExplosion>().blastDamageCoefficient);
             Assert.False(charge);
+        }
+
+        [Fact]
+        public void PlasmaBoltFiresFor320Percent()
+        {
+            CharacterBody mage = Game.Spawn(RoR2_Base_Mage.MageBody_prefab);
+            Game.Enter(mage, new FireLightningBolt());
+
+            Assert.Equal(mage.damage * 3.2f, Game.LastFired.GetComponent<ProjectileDamage>().damage, 3);
         }
 
         [Fact]
@@ -213,6 +224,35 @@ namespace ValreRex.Tests
             Assert.Equal(1f + meditate.blastRadiusScaling * 5f, meditate.CalculateBlastEffectScale(4), 5);
             Assert.Equal(1f + meditate.blastRadiusScaling * 6.5f, meditate.CalculateBlastEffectScale(12), 5);
             Assert.Equal(6f, meditate.damageCoefficient);
+        }
+
+        [Fact]
+        public void MaxTranquilityGrantsSavingGraceAndItsEndOnAClientResetsThePedals()
+        {
+            CharacterBody seeker = Game.Spawn(RoR2_DLC2_Seeker.SeekerBody_prefab);
+            SeekerController controller = seeker.gameObject.AddComponent<SeekerController>();
+            seeker.master = seeker.gameObject.AddComponent<CharacterMaster>();
+            seeker.master.body = seeker;
+            // A player whose body is gone while an extra life is still pending.
+            var awaitingExtraLife = new GameObject("Player").AddComponent<CharacterMaster>();
+            PlayerCharacterMasterController.instances.Add(seeker.gameObject.AddComponent<PlayerCharacterMasterController>());
+            PlayerCharacterMasterController.instances.Add(awaitingExtraLife.gameObject.AddComponent<PlayerCharacterMasterController>());
+            try
+            {
+                controller.UnlockGateEffects(7);
+                Assert.Equal(20, seeker.GetBuffCount(BuffDefs.SeekerReviveBuff));
+
+                seeker.master.seekerChakraGate = 7;
+                NetworkServer.active = false;
+                var end = Task.Run(() => seeker.RemoveUnmanagedBuff(BuffDefs.SeekerReviveBuff, 20));
+                Assert.True(end.Wait(5000));
+                Assert.Equal(0, controller.pedalsValue);
+            }
+            finally
+            {
+                NetworkServer.active = true;
+                PlayerCharacterMasterController.instances.Clear();
+            }
         }
 
         [Fact]

@@ -59,6 +59,11 @@ namespace ValreRex.Changes
                 var origSurge = HarmonyLib.AccessTools.Method(typeof(FlyUpState), nameof(FlyUpState.FixedUpdate));
                 hooks.Add(new MonoMod.RuntimeDetour.Hook(origSurge, new Action<Action<FlyUpState>, FlyUpState>(OnSurgeUpdate)));
             }
+            if (artiPlasma.Value)
+            {
+                var origBolt = HarmonyLib.AccessTools.Method(typeof(FireFireBolt), nameof(FireFireBolt.OnEnter));
+                hooks.Add(new MonoMod.RuntimeDetour.Hook(origBolt, new Action<Action<FireFireBolt>, FireFireBolt>(OnPlasmaBoltEnter)));
+            }
             if (artiSpear.Value)
             {
                 var origBomb = HarmonyLib.AccessTools.Method(typeof(EntityStates.Mage.Weapon.ThrowIcebomb), "ModifyProjectile");
@@ -101,7 +106,8 @@ namespace ValreRex.Changes
                 if (impactExp)
                 {
                     impactExp.blastRadius = 7.5f;
-                    // A coefficient of 3.2 matches the 320% written into the primary description.
+                    // Firing replaces the prefab's damage; the 320% in the primary description
+                    // comes from the coefficient OnPlasmaBoltEnter sets.
                     impactExp.GetComponent<ProjectileDamage>().damage = 3.2f;
                 }
             }
@@ -121,6 +127,13 @@ namespace ValreRex.Changes
             }
             if (artiFlame.Value) LanguageAPI.Add("MAGE_SPECIAL_FIRE_DESCRIPTION", "<style=cIsDamage>Ignite</style>. Burn all enemies in front of you for <style=cIsDamage>2750% damage</style> over the course of 3 seconds.");
             if (artiSurge.Value) LanguageAPI.Add("MAGE_SPECIAL_LIGHTNING_DESCRIPTION", "<style=cIsDamage>Stunning</style>. Burst into the sky, dealing <style=cIsDamage>800% damage</style>. Hold down the input for additional height.");
+        }
+
+        public void OnPlasmaBoltEnter(Action<FireFireBolt> orig, FireFireBolt self)
+        {
+            // Set before orig, which fires the bolt; the fire bolt shares this state and keeps its own.
+            if (self is FireLightningBolt) self.damageCoefficient = 3.2f;
+            orig(self);
         }
 
         public void OnFlamethrowerEnter(Action<Flamethrower> orig, Flamethrower self)

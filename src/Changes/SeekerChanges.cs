@@ -405,7 +405,7 @@ namespace ValreRex.Changes
                                 }
                             }
                         }
-                        else if (!characterMaster.GetBody().HasBuff(DLC2Content.Buffs.SeekerRevivedOnce))
+                        else if (characterMaster.GetBody() && !characterMaster.GetBody().HasBuff(DLC2Content.Buffs.SeekerRevivedOnce))
                         {
                             int num = characterMaster.GetBody().GetBuffCount(BuffDefs.SeekerReviveBuff);
                             // Tops the buff up to 20 stacks with durations counting down, e.g.
@@ -506,7 +506,9 @@ namespace ValreRex.Changes
             // resets Tranquility to zero.
             if (buffDef == BuffDefs.SeekerReviveBuff && self.TryGetComponent(out SeekerController seekerController))
             {
-                while(self.master.seekerChakraGate > 0)
+                // One command per gate: from a client the gate only drops once the server has
+                // run them, so the loop counts the commands rather than waiting on the gate.
+                for (int i = self.master.seekerChakraGate; i > 0; i--)
                 {
                     seekerController.CallCmdRemoveChakraGate();
                 }

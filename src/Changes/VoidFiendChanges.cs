@@ -313,10 +313,9 @@ namespace ValreRex.Changes
 
         private void OnTakeDamage(On.RoR2.HealthComponent.orig_TakeDamageProcess orig, HealthComponent self, DamageInfo info)
         {
-            // The shield test is an equality check: only a damage type of exactly
-            // BypassOneShotProtection passes. Any other combination, including ones that contain
-            // that flag, is blocked. Zero-damage hits never use up the shield.
-            if (self.body && self.body.HasBuff(BuffDefs.TrespassShieldBuff) && info.damageType.damageType != DamageType.BypassOneShotProtection && info.damage > 0)
+            // Damage carrying the BypassOneShotProtection flag, such as the crush's self-damage,
+            // passes the shield; any other hit is blocked. Zero-damage hits never use up the shield.
+            if (self.body && self.body.HasBuff(BuffDefs.TrespassShieldBuff) && (info.damageType.damageType & DamageType.BypassOneShotProtection) == 0 && info.damage > 0)
             {
                 var effectData = new EffectData
                 {

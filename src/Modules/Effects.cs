@@ -69,7 +69,6 @@ namespace ValreRex.Modules
             // added later in CreateEffectFromObject.
             GameObject newObject = PrefabAPI.InstantiateClone(originalObject, newObjectName, false);
 
-            if (newObject.GetComponent<EffectComponent>() == null) { newObject.AddComponent<EffectComponent>(); }
             if (newObject.GetComponent<VFXAttributes>() == null) { newObject.AddComponent<VFXAttributes>(); }
             // Forced to Always so the effect still spawns when the game's VFX settings drop
             // lower-priority effects, and pooling is disabled so recoloured instances are not
