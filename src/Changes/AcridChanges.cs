@@ -41,10 +41,10 @@ namespace ValreRex.Changes
             {
                 RecalculateStatsAPI.GetStatCoefficients += OnRecalcStats;
 
-                var fullWhoDoesThisThinkTheyAre = HarmonyLib.AccessTools.Method(typeof(DotController), "AddDot", new Type[] { typeof(GameObject), typeof(float), typeof(HurtBox), typeof(DotController.DotIndex), typeof(float), typeof(ProcChainMask), typeof(uint?), typeof(float?), typeof(DotController.DotIndex?) });
+                var addDotMethod = HarmonyLib.AccessTools.Method(typeof(DotController), "AddDot", new Type[] { typeof(GameObject), typeof(float), typeof(HurtBox), typeof(DotController.DotIndex), typeof(float), typeof(ProcChainMask), typeof(uint?), typeof(float?), typeof(DotController.DotIndex?) });
                 // Hooks the exact AddDot overload matching this full parameter list, so other
                 // AddDot overloads are not detoured; the hook is kept in Main.hooks.
-                var hook = new MonoMod.RuntimeDetour.Hook(fullWhoDoesThisThinkTheyAre, new Action<Action<DotController, GameObject, float, HurtBox, DotController.DotIndex, float, ProcChainMask, uint?, float?, DotController.DotIndex?>, DotController, GameObject, float, HurtBox, DotController.DotIndex, float, ProcChainMask, uint?, float?, DotController.DotIndex?>(OnAddDot));
+                var hook = new MonoMod.RuntimeDetour.Hook(addDotMethod, new Action<Action<DotController, GameObject, float, HurtBox, DotController.DotIndex, float, ProcChainMask, uint?, float?, DotController.DotIndex?>, DotController, GameObject, float, HurtBox, DotController.DotIndex, float, ProcChainMask, uint?, float?, DotController.DotIndex?>(OnAddDot));
                 Main.hooks.Add(hook);
             }
 
@@ -149,15 +149,15 @@ namespace ValreRex.Changes
         public void IL_FrenzyImpact(ILContext il)
         {
             ILCursor c = new ILCursor(il);
-            int loc1 = -1;
+            int resultIndex = -1;
             if (c.TryGotoNext(MoveType.After,
                 x => x.MatchCall(typeof(BaseLeap), "DetonateAuthority"),
-                x => x.MatchStloc(out loc1)))
+                x => x.MatchStloc(out resultIndex)))
             {
                 // Inserted after the BlastAttack.Result from DetonateAuthority is stored in its
                 // local, so the delegate gets the leap itself and that result.
                 c.Emit(OpCodes.Ldarg_0);
-                c.Emit(OpCodes.Ldloc, loc1);
+                c.Emit(OpCodes.Ldloc, resultIndex);
                 c.EmitDelegate<Action<ChainableLeap, BlastAttack.Result>>((self, result) =>
                 {
                     // Primary, secondary and special recharge by hitCount * refundPerHit; the

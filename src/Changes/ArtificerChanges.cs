@@ -257,15 +257,15 @@ namespace ValreRex.Changes
                 DamageInfo damageInfo = damageReport.damageInfo;
                 // A proc coefficient near zero, or a target that cannot be frozen, falls through
                 // to orig.
-                bool flag = damageInfo.procCoefficient >= Mathf.Epsilon;
+                bool hasProcCoefficient = damageInfo.procCoefficient >= Mathf.Epsilon;
                 // The 3 s type is checked first, so it wins when both are present.
-                if (flag && self.canBeFrozen && DamageAPI.HasModdedDamageType(damageInfo, DamageTypes.freeze3s))
+                if (hasProcCoefficient && self.canBeFrozen && DamageAPI.HasModdedDamageType(damageInfo, DamageTypes.freeze3s))
                 {
                     // Freeze time scales with the proc coefficient: 3 s at a coefficient of 0.5
                     // gives 1.5 s.
                     self.SetFrozen(3f * damageInfo.procCoefficient);
                     return;
-                } else if (flag && self.canBeFrozen && DamageAPI.HasModdedDamageType(damageInfo, DamageTypes.freeze1s)) {
+                } else if (hasProcCoefficient && self.canBeFrozen && DamageAPI.HasModdedDamageType(damageInfo, DamageTypes.freeze1s)) {
                     self.SetFrozen(1f * damageInfo.procCoefficient);
                     return;
                 }

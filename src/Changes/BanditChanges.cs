@@ -108,12 +108,12 @@ namespace ValreRex.Changes
                     // The first cross product is horizontal and at right angles to the aim; the
                     // second gives the aim's local up, so turning around it spreads the shivs
                     // sideways.
-                    Vector3 normalized = Vector3.Cross(Vector3.up, aimRay.direction);
-                    Vector3 axis = Vector3.Cross(aimRay.direction, normalized);
+                    Vector3 side = Vector3.Cross(Vector3.up, aimRay.direction);
+                    Vector3 axis = Vector3.Cross(aimRay.direction, side);
                     // For shivCount values 1, 2 and 3, this gives -10°, 0° and +10°, which makes a
                     // fan centred on the aim.
-                    float num = (float)(self.shivCount - 1) * 10f - 10f;
-                    aimRay.direction = Quaternion.AngleAxis(num, axis) * aimRay.direction;
+                    float angle = (self.shivCount - 1) * 10f - 10f;
+                    aimRay.direction = Quaternion.AngleAxis(angle, axis) * aimRay.direction;
                     FireProjectileInfo fireProjectileInfo = new FireProjectileInfo
                     {
                         projectilePrefab = self.projectilePrefab,

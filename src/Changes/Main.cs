@@ -74,8 +74,8 @@ namespace ValreRex.Changes
             // Void Fiend
             if (Configs.viendEnable.Value)
             {
-                var vienD = new VoidFiendChanges();
-                vienD.Initialize();
+                var voidFiend = new VoidFiendChanges();
+                voidFiend.Initialize();
             }
             // Seeker
             if (Configs.seekerEnable.Value)
@@ -104,17 +104,14 @@ namespace ValreRex.Changes
         {
             ILCursor c = new ILCursor(il);
 
-            MoveType moveType = MoveType.Before;
-            MoveType moveType2 = MoveType.After; 
-
             ILLabel nextInstr = il.DefineLabel();
 
-            if (c.TryGotoNext(moveType2,
+            if (c.TryGotoNext(MoveType.After,
                 x => x.MatchLdcI4(1),
-                x => x.MatchBneUn(out ILLabel nah),
+                x => x.MatchBneUn(out _),
                 x => x.MatchCall(typeof(Run), "get_instance"),
                 x => x.MatchCallvirt(typeof(Run), "get_selectedDifficulty"),
-                x => x.MatchLdcI4(10),
+                x => x.MatchLdcI4((int)DifficultyIndex.Eclipse8),
                 x => x.MatchBlt(out nextInstr)
                 ))
             {
@@ -144,7 +141,7 @@ namespace ValreRex.Changes
         {
             float x = 1f - baseFraction;
             float x2 = (1f + x) / x - 2f;
-            x2 *= (float)(itemCount - 1);
+            x2 *= itemCount - 1;
             x2 += 1f;
             return x2;
         }

@@ -148,11 +148,11 @@ namespace ValreRex.Changes
 
             // Checked again after each wait, because the target may have died or been destroyed in
             // the meantime.
-            if ((bool)target && (bool)target.transform)
+            if (target && target.transform)
             {
                 HealthComponent healthComponent = target.healthComponent;
 
-                if ((bool)healthComponent)
+                if (healthComponent)
                 {
                     EffectManager.SpawnEffect(effect, new EffectData
                     {
@@ -185,11 +185,11 @@ namespace ValreRex.Changes
 
             yield return new WaitForSeconds(0.08f);
 
-            if ((bool)target && (bool)target.transform)
+            if (target && target.transform)
             {
                 HealthComponent healthComponent = target.healthComponent;
 
-                if ((bool)healthComponent)
+                if (healthComponent)
                 {
                     EffectManager.SpawnEffect(effect, new EffectData
                     {

@@ -30,10 +30,10 @@ namespace ValreRex.Changes
         public void Initialize()
         {
             // Editing the prefab affects every REX body spawned after this.
-            CharacterBody component = survivorPrefab.GetComponent<CharacterBody>();
-            if ((bool)component)
+            CharacterBody body = survivorPrefab.GetComponent<CharacterBody>();
+            if (body)
             {
-                if (Configs.rexStats.Value) component.sprintingSpeedMultiplier = 1.75f;
+                if (Configs.rexStats.Value) body.sprintingSpeedMultiplier = 1.75f;
             }
 
             if (Configs.rexMortar.Value) On.EntityStates.Treebot.Weapon.AimMortar2.OnProjectileFiredLocal += OnMortarFired;
@@ -66,13 +66,13 @@ namespace ValreRex.Changes
                 // Both syringe variants get the same proc coefficient, so the healing syringe
                 // procs like the normal one.
                 ProjectileController syringe1Controller = syringePrefab1.GetComponent<ProjectileController>();
-                if ((bool)syringe1Controller)
+                if (syringe1Controller)
                 {
                     syringe1Controller.procCoefficient = 0.75f;
                 }
 
                 ProjectileController syringe2Controller = syringePrefab2.GetComponent<ProjectileController>();
-                if ((bool)syringe2Controller)
+                if (syringe2Controller)
                 {
                     syringe2Controller.procCoefficient = 0.75f;
                 }
@@ -85,7 +85,7 @@ namespace ValreRex.Changes
                 Main.DumpComponents(drillPrefab);
 
                 ProjectileDotZone drillZone = drillPrefab.GetComponent<ProjectileDotZone>();
-                if ((bool)drillZone)
+                if (drillZone)
                 {
                     drillZone.overlapProcCoefficient = 0.60f;
                     // This scales the current value, so running it twice would compound to

@@ -296,17 +296,14 @@ namespace ValreRex.Changes
         public void IL_MeditateUpdate(ILContext il)
         {
             ILCursor cursor = new ILCursor(il);
-            MoveType type = MoveType.AfterLabel;
-            int num = -1;
-
-            if (cursor.TryGotoNext(type,
+            if (cursor.TryGotoNext(MoveType.AfterLabel,
                 x => x.MatchLdcR4(0.04f)
                 ))
             {
                 // The cursor sits on the 0.04 load, so its operand becomes 0.15.
                 cursor.Next.Operand = 0.15f;
 
-                if (cursor.TryGotoNext(type,
+                if (cursor.TryGotoNext(MoveType.AfterLabel,
                     x => x.MatchLdcI4(1),
                     x => x.MatchAdd(),
                     x => x.MatchConvI1(),
@@ -350,7 +347,7 @@ namespace ValreRex.Changes
             }
             // Adds at most one stack per call and only while the count is below the gate, so
             // repeated calls with the same gate do not stack past it.
-            if (self.characterBody.GetBuffCount(DLC2Content.Buffs.ChakraBuff.buffIndex) < (int)chakraGate)
+            if (self.characterBody.GetBuffCount(DLC2Content.Buffs.ChakraBuff.buffIndex) < chakraGate)
             {
                 self.characterBody.AddBuff(DLC2Content.Buffs.ChakraBuff.buffIndex);
             }
@@ -397,21 +394,21 @@ namespace ValreRex.Changes
                                         // the state machines' usual initial state.
                                         entityStateMachine.initialStateType = entityStateMachine.mainStateType;
                                     }
-                                    GameObject original = LegacyResourcesAPI.Load<GameObject>("Prefabs/NetworkedObjects/TeleporterHealNovaPulse");
-                                    if (original)
+                                    GameObject healNovaPrefab = LegacyResourcesAPI.Load<GameObject>("Prefabs/NetworkedObjects/TeleporterHealNovaPulse");
+                                    if (healNovaPrefab)
                                     {
-                                        EffectManager.SpawnEffect(original, new EffectData{ origin = position, rotation = body.transform.rotation }, true);
+                                        EffectManager.SpawnEffect(healNovaPrefab, new EffectData{ origin = position, rotation = body.transform.rotation }, true);
                                     }
                                 }
                             }
                         }
                         else if (characterMaster.GetBody() && !characterMaster.GetBody().HasBuff(DLC2Content.Buffs.SeekerRevivedOnce))
                         {
-                            int num = characterMaster.GetBody().GetBuffCount(BuffDefs.SeekerReviveBuff);
+                            int stacks = characterMaster.GetBody().GetBuffCount(BuffDefs.SeekerReviveBuff);
                             // Tops the buff up to 20 stacks with durations counting down, e.g.
                             // from 0 stacks it adds 20s, 19s ... 1s, so the count drops one per
                             // second and the last stack ends after 20s.
-                            for (int i = 20; i > num; i--)
+                            for (int i = 20; i > stacks; i--)
                             {
                                 characterMaster.GetBody().AddTimedBuff(BuffDefs.SeekerReviveBuff, i);
                             }
@@ -426,13 +423,12 @@ namespace ValreRex.Changes
         public void IL_SeekerTryRevive(ILContext il)
         {
             ILCursor cursor = new ILCursor(il);
-            MoveType type = MoveType.AfterLabel;
-            int num = -1;
+            int flagIndex = -1;
 
-            // The local first set to 0 is the revive flag whose slot is captured in num.
-            if (cursor.TryGotoNext(type,
+            // The local first set to 0 is the revive flag whose slot is captured in flagIndex.
+            if (cursor.TryGotoNext(MoveType.AfterLabel,
                 x => x.MatchLdcI4(0),
-                x => x.MatchStloc(out num)
+                x => x.MatchStloc(out flagIndex)
                 ))
             {
                 ILLabel label = cursor.DefineLabel();
@@ -442,7 +438,7 @@ namespace ValreRex.Changes
                 if (cursor.TryGotoNext(
                     x => x.MatchCall(typeof(MonoBehaviour), nameof(MonoBehaviour.Invoke)),
                     x => x.MatchLdcI4(1),
-                    x => x.MatchStloc(num),
+                    x => x.MatchStloc(flagIndex),
                     x => x.MatchBr(out label)
                     ))
                 {
@@ -456,7 +452,7 @@ namespace ValreRex.Changes
                         cursor.MoveAfterLabels();
                         cursor.Emit(OpCodes.Ldarg_0);
                         cursor.Emit(OpCodes.Ldarg_1);
-                        cursor.Emit(OpCodes.Ldloc, num);
+                        cursor.Emit(OpCodes.Ldloc, flagIndex);
                         cursor.EmitDelegate<Func<CharacterMaster, CharacterBody, bool, bool>>((self, body, flag) =>
                         {
                             // A revive already chosen earlier takes precedence, so
@@ -473,8 +469,8 @@ namespace ValreRex.Changes
                             return flag;
                         });
 
-                        cursor.Emit(OpCodes.Stloc, num);
-                        cursor.Emit(OpCodes.Ldloc, num);
+                        cursor.Emit(OpCodes.Stloc, flagIndex);
+                        cursor.Emit(OpCodes.Ldloc, flagIndex);
                         // When the flag is true, control jumps to the captured branch target;
                         // otherwise it falls through into the ExtraLifeBuff check.
                         cursor.Emit(OpCodes.Brtrue, label);

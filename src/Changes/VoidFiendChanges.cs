@@ -159,13 +159,13 @@ namespace ValreRex.Changes
         {
             var cursor = new ILCursor(il);
 
-            int loc1 = -1;
+            int damageInfoIndex = -1;
             // First find where the DamageInfo is built and stored, then the later damageType store
             // on it. Both must match or nothing is emitted.
             if(cursor.TryGotoNext(
                 MoveType.After,
                 x => x.MatchNewobj<DamageInfo>(),
-                x => x.MatchStloc(out loc1)))
+                x => x.MatchStloc(out damageInfoIndex)))
             {
                 if(cursor.TryGotoNext(
                     MoveType.After,
@@ -174,7 +174,7 @@ namespace ValreRex.Changes
                     // Load the DamageInfo local captured above. The delegate runs after vanilla
                     // has stored damageType, so its flags replace the vanilla ones rather than
                     // being combined with them.
-                    cursor.Emit(OpCodes.Ldloc, loc1);
+                    cursor.Emit(OpCodes.Ldloc, damageInfoIndex);
                     cursor.EmitDelegate<Action<DamageInfo>>((info) =>
                     {
                         // NonLethal plus the rexSelfDamage tag marks this as self-damage from the
@@ -231,8 +231,8 @@ namespace ValreRex.Changes
                 float currentSpaceFac = 1 - self.fixedAge / self.duration;
                 // The speed scale eases from 7.5 down to 3.75 over the dash. At a move speed of 7
                 // the horizontal speed runs from 52.5 to 26.25.
-                float x = 7.5f * (.5f + .5f * currentSpaceFac);
-                return self.forwardVector * x * self.moveSpeedStat;
+                float speedScale = 7.5f * (.5f + .5f * currentSpaceFac);
+                return self.forwardVector * speedScale * self.moveSpeedStat;
             }
             else return orig(self);
         }
@@ -252,15 +252,15 @@ namespace ValreRex.Changes
         {
             var cursor = new ILCursor(il);
 
-            int loc1 = -1;
-            // This matches the vanilla call that toggles the BearVoidReady temporary effect; loc1
-            // captures the radius local it passes.
+            int radiusIndex = -1;
+            // This matches the vanilla call that toggles the BearVoidReady temporary effect;
+            // radiusIndex captures the radius local it passes.
             if(cursor.TryGotoNext(MoveType.After,
                 x => x.MatchLdarg(out _),
                 x => x.MatchLdarg(out _),
                 x => x.MatchLdflda(out _),
                 x => x.MatchLdsfld(out _),
-                x => x.MatchLdloc(out loc1),
+                x => x.MatchLdloc(out radiusIndex),
                 x => x.MatchLdarg(out _),
                 x => x.MatchLdsfld(typeof(DLC1Content.Buffs), "BearVoidReady"),
                 x => x.MatchCall(out _),
@@ -269,20 +269,20 @@ namespace ValreRex.Changes
             {
                 // The instruction right after the matched sequence is the branch target that skips
                 // the vanilla call.
-                var cursor2 = cursor.Next;
+                var skipTarget = cursor.Next;
                 // Step back over all ten matched instructions so the replacement call is emitted
                 // ahead of the vanilla BearVoidReady visual update, then branch past that update
                 // so it never runs.
                 cursor.Index -= 10;
                 cursor.Emit(OpCodes.Ldarg_0);
-                cursor.Emit(OpCodes.Ldloc, loc1);
+                cursor.Emit(OpCodes.Ldloc, radiusIndex);
                 cursor.EmitDelegate<Action<CharacterBody, float>>((self, radius) =>
                 {
                     // The BearVoidReady effect is shown while the body has either that buff or
                     // TrespassShieldBuff, so the blink shield reuses the same visual.
                     self.UpdateSingleTemporaryVisualEffect(ref self.bearVoidTempEffectInstance, CharacterBody.AssetReferences.bearVoidTempEffectPrefab, radius, self.HasBuff(DLC1Content.Buffs.BearVoidReady) || self.HasBuff(BuffDefs.TrespassShieldBuff), "");
                 });
-                cursor.Emit(OpCodes.Br, cursor2);
+                cursor.Emit(OpCodes.Br, skipTarget);
             }
             else Log.Error($"{il.Method.Name} Hook 1 failed!");
         }
@@ -291,7 +291,6 @@ namespace ValreRex.Changes
         {
             var cursor = new ILCursor(il);
 
-            int loc1 = -1;
             if (cursor.TryGotoNext(
                 MoveType.After,
                 x => x.MatchLdsfld(typeof(DLC1Content.Buffs), "VoidSurvivorCorruptMode"),
@@ -456,16 +455,16 @@ namespace ValreRex.Changes
             if (self.isAuthority && self.characterBody && self.characterBody.characterMotor)
             {
                 CharacterMotor characterMotor = self.characterBody.characterMotor;
-                float num = characterMotor.velocity.y;
+                float verticalSpeed = characterMotor.velocity.y;
                 float currentHoverFac = 1 - self.fixedAge / self.duration;
                 // The fall-speed cap eases from -10 at the start of the charge to -5 at its end.
-                float num2 = -5f - 5f * currentHoverFac;
+                float fallSpeedCap = -5f - 5f * currentHoverFac;
                 // Only falling faster than the cap is slowed, by up to 50 per second each second.
                 // Upward or slower motion is left alone.
-                if (num < num2)
+                if (verticalSpeed < fallSpeedCap)
                 {
-                    num = Mathf.MoveTowards(num, num2, 50f * Time.fixedDeltaTime);
-                    characterMotor.velocity = new Vector3(characterMotor.velocity.x, num, characterMotor.velocity.z);
+                    verticalSpeed = Mathf.MoveTowards(verticalSpeed, fallSpeedCap, 50f * Time.fixedDeltaTime);
+                    characterMotor.velocity = new Vector3(characterMotor.velocity.x, verticalSpeed, characterMotor.velocity.z);
                 }
             }
             orig(self);
@@ -476,13 +475,13 @@ namespace ValreRex.Changes
             if (self.isAuthority && self.characterBody && self.characterBody.characterMotor)
             {
                 CharacterMotor characterMotor = self.characterBody.characterMotor;
-                float num = characterMotor.velocity.y;
+                float verticalSpeed = characterMotor.velocity.y;
                 // While holding a charged shot, falling is capped at -5 with the same 50 per
                 // second easing.
-                if (num < -5f)
+                if (verticalSpeed < -5f)
                 {
-                    num = Mathf.MoveTowards(num, -5f, 50f * Time.fixedDeltaTime);
-                    characterMotor.velocity = new Vector3(characterMotor.velocity.x, num, characterMotor.velocity.z);
+                    verticalSpeed = Mathf.MoveTowards(verticalSpeed, -5f, 50f * Time.fixedDeltaTime);
+                    characterMotor.velocity = new Vector3(characterMotor.velocity.x, verticalSpeed, characterMotor.velocity.z);
                 }
             }
             orig(self);
@@ -509,17 +508,17 @@ namespace ValreRex.Changes
         {
             var cursor = new ILCursor(il);
 
-            int loc1 = -1;
+            int infoIndex = -1;
             if (cursor.TryGotoNext(
                 MoveType.After,
-                x => x.MatchLdloca(out loc1),
+                x => x.MatchLdloca(out infoIndex),
                 x => x.MatchLdsfld(out _),
                 x => x.MatchNewobj(out _),
                 x => x.MatchStfld(typeof(RoR2.Projectile.FireProjectileInfo), "damageTypeOverride")))
             {
                 // Load the address of the FireProjectileInfo local, not its value. It is a struct,
                 // so the RefAction delegate writes into the local that is fired, not into a copy.
-                cursor.Emit(OpCodes.Ldloca, loc1);
+                cursor.Emit(OpCodes.Ldloca, infoIndex);
                 cursor.EmitDelegate<RefAction<RoR2.Projectile.FireProjectileInfo>>((ref RoR2.Projectile.FireProjectileInfo info) =>
                 {
                     // This starts from GenericSecondary and replaces whatever damageTypeOverride
